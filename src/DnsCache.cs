@@ -78,7 +78,7 @@ public static class DnsCache
     public static IPAddress[]? FindIPAddresses(string address)
     {
         // Check if this is actually IP address
-        if (address.IndexOf('.', 0) > 0 && IPAddress.TryParse(address, out var ip))
+        if ((address.IndexOf('.', 0) > 0 || address.IndexOf(':', 0) >= 0) && IPAddress.TryParse(address, out var ip))
             return new[] { ip };
 
         if (host2addresses.TryGetValue(address, out var res))

@@ -216,16 +216,14 @@ namespace Sysavik.NetViewer.Plugins.API
 				}
 				if (TryParseDecimal(s, out decimal n))
 				{
-					longValue = (long)((n * k));
-					return true;
+					return TryScale(n, k, out longValue);
 				}
 				stringValue = s;
 				return false;
 			}
 			if (TryParseDecimal(s, out d))
 			{
-				longValue = (long)((d * k));
-				return true;
+				return TryScale(d, k, out longValue);
 			}
 			if (!IsNumber(s, 0))
 			{
@@ -263,12 +261,27 @@ namespace Sysavik.NetViewer.Plugins.API
 
 			if (TryParseDecimal(sb.ToString(), out d))
 			{
-				longValue = (long)(d * k);
-				return true;
+				return TryScale(d, k, out longValue);
 			}
 
 			stringValue = s;
 			return false;
+		}
+		/// <summary>
+		/// Scales d by k; a result outside the long range gives false.
+		/// </summary>
+		static bool TryScale(decimal d, decimal k, out long longValue)
+		{
+			try
+			{
+				longValue = (long)(d * k);
+				return true;
+			}
+			catch (OverflowException)
+			{
+				longValue = 0;
+				return false;
+			}
 		}
 		public static int FindFirstNumber(string s)
 		{
