@@ -183,7 +183,7 @@ namespace Sysavik.NetViewer.Plugins.API
 			try
 			{
 				// The cast to long truncates toward zero, so 2.7 with k 1 gives 2.
-				longValue = (long)((Convert.ToDecimal(value) * k));
+				longValue = (long)(Convert.ToDecimal(value) * k);
 				stringValue = null;
 				return true;
 			}

@@ -7,7 +7,7 @@ namespace Sysavik.NetViewer.Plugins.API
 		/// <summary>
 		/// A port written in the address takes priority over the configured one.
 		/// </summary>
-		public SocketScanner(string address, SocketOptions options, ScanCompletedCallback callback, object userObject) : base(address, (ScannerOptions)options, callback, userObject)
+		public SocketScanner(string address, SocketOptions options, ScanCompletedCallback callback, object userObject) : base(address, options, callback, userObject)
 		{
 			port = ScannerUtils.GetPortFromAddressDef(address, options.Port);
 		}
