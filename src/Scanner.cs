@@ -167,7 +167,7 @@ namespace Sysavik.NetViewer.Plugins.API
 			{
 				return TimeoutError;
 			}
-			if (socketError == SocketError.SocketError || socketError == 0)
+			if (socketError == SocketError.SocketError || socketError == SocketError.Success)
 			{
 				return UnknownError;
 			}
@@ -186,7 +186,7 @@ namespace Sysavik.NetViewer.Plugins.API
 			{
 				return TimeoutError;
 			}
-			if (ipStatus == IPStatus.Unknown || ipStatus == 0)
+			if (ipStatus == IPStatus.Unknown || ipStatus == IPStatus.Success)
 			{
 				return UnknownError;
 			}
@@ -201,7 +201,7 @@ namespace Sysavik.NetViewer.Plugins.API
 			{
 				return TimeoutError;
 			}
-			if (webExceptionStatus == 0)
+			if (webExceptionStatus == WebExceptionStatus.Success)
 			{
 				return UnknownError;
 			}
