@@ -20,22 +20,19 @@ public static class HttpClientFactory
         var handler = CreateUnsafeHandler(credentials);
         if (cookieContainer != null)
             handler.CookieContainer = cookieContainer;
-        var httpClient = CreateClient(handler);
-        return httpClient;
+        return CreateClient(handler);
     }
 
     public static HttpClient Create(ICredentials credentials, WebProxy? proxy = null)
     {
         var handler = CreateHandler(credentials, proxy);
-        var httpClient = CreateClient(handler);
-        return httpClient;
+        return CreateClient(handler);
     }
 
     public static HttpClient Create(WebProxy? proxy = null)
     {
         var handler = CreateHandler(null, proxy);
-        var httpClient = CreateClient(handler);
-        return httpClient;
+        return CreateClient(handler);
     }
 
     private static SocketsHttpHandler CreateUnsafeHandler(ICredentials credentials)
@@ -79,7 +76,6 @@ public static class HttpClientFactory
     private static string GetUserAgent()
     {
         var attribute = (AssemblyFileVersionAttribute)Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false)[0];
-        string version = attribute.Version;
-        return $"SysavikNetViewer/{version}";
+        return $"SysavikNetViewer/{attribute.Version}";
     }
 }

@@ -125,8 +125,7 @@ namespace Sysavik.NetViewer.Plugins.API
 					Multiplier  = 100;
 					break;
 			}
-			var values      = loader.GetStringDef("Values", "");
-			Values          = ValueDecoder.Parse(values);
+			Values          = ValueDecoder.Parse(loader.GetStringDef("Values", ""));
 
 			InactiveByValue    = loader.GetBoolDef("InactiveByValue", false);
 			InactiveMinValue   = loader.GetLongDef("InactiveMinValue", 0);
@@ -155,13 +154,11 @@ namespace Sysavik.NetViewer.Plugins.API
 			}
 			if (Unit != DefaultUnit)
 			{
-				var unitStr = UnitToString(Unit);
-				writer.SetString("Unit", unitStr);
+				writer.SetString("Unit", UnitToString(Unit));
 			}
 			if (Measure != DefaultMeasure)
 			{
-				var measureStr = MeasureToString(Measure);
-				writer.SetString("Store", measureStr);
+				writer.SetString("Store", MeasureToString(Measure));
 			}
 			if (!string.IsNullOrEmpty(Regex))
 			{

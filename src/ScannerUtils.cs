@@ -362,8 +362,7 @@ namespace Sysavik.NetViewer.Plugins.API
 						sb.Append(address);
 						return true;
 					case MACRO_HOST:
-						var host = ScannerUtils.GetHostFromAddress(address);
-						sb.Append(host);
+						sb.Append(ScannerUtils.GetHostFromAddress(address));
 						return true;
 					case MACRO_IP:
 						var ads = DnsCache.FindIPAddresses(ScannerUtils.GetHostFromAddress(address));
@@ -389,12 +388,10 @@ namespace Sysavik.NetViewer.Plugins.API
 						}
 						return true;
 					case MACRO_USER:
-						var user = login.User != null ? login.User : "";
-						sb.Append(user);
+						sb.Append(login.User != null ? login.User : "");
 						return true;
 					case MACRO_PASSWORD:
-						var password = SecureStringUtils.ToString(login.Password);
-						sb.Append(password);
+						sb.Append(SecureStringUtils.ToString(login.Password));
 						return true;
 					default:
 						string val;
