@@ -272,7 +272,7 @@ namespace Sysavik.NetViewer.Plugins.API
 		protected virtual void OnCompleted(List<object> values, string details)
 		{
 			string firstString = null;
-			long firstLong = 0;
+			long result = 0;
 			long cnt = 0;
 			foreach (var value in values)
 			{
@@ -292,23 +292,23 @@ namespace Sysavik.NetViewer.Plugins.API
 						switch (options.Operation)
 						{
 							case ScannerOperation.Minimum:
-								firstLong = Math.Min(firstLong, longValue);
+								result = Math.Min(result, longValue);
 								break;
 							case ScannerOperation.Maximum:
-								firstLong = Math.Max(firstLong, longValue);
+								result = Math.Max(result, longValue);
 								break;
 							case ScannerOperation.Summary:
 							case ScannerOperation.Average:
-								firstLong += longValue;
+								result += longValue;
 								break;
 							case ScannerOperation.Last:
-								firstLong = longValue;
+								result = longValue;
 								break;
 						}
 					}
 					else
 					{
-						firstLong = longValue;
+						result = longValue;
 					}
 					cnt++;
 				}
@@ -323,10 +323,10 @@ namespace Sysavik.NetViewer.Plugins.API
 				{
 					// Average divides the running sum by the count of numeric values, e.g. 1+2+4
 					// over 3 gives 2.33, rounded to 2.
-					firstLong = (long)Math.Round(1.0 * firstLong / cnt);
+					result = (long)Math.Round(1.0 * result / cnt);
 				}
 
-				OnSucceeded(firstLong, details);
+				OnSucceeded(result, details);
 			}
 			else if (firstString != null)
 			{
